@@ -13,7 +13,7 @@ class Program {
             foreach (string note in args) {
                 synth.PlayNote(int.Parse(note), 100);
             }
-            // Waits for every note-off, even if the pool plays the notes one at a time.
+            // Waits for every note-off, however the pool runs the notes.
             Thread.Sleep(250 * (args.Length + 2));
         }
     }

@@ -61,13 +61,18 @@ namespace MidiSynthLib {
 
         void InternalPlayNote(object midiNote) {            
             MidiNote midinote = (MidiNote)midiNote;
+            int channel = midiChannel;
             if (outDevice != null) {
-                outDevice.Send(new ChannelMessage(ChannelCommand.NoteOn, midiChannel, midinote.Note, midinote.Velocity));
-                // Blocks a pool thread for the quarter second the note sounds; the caller returns
-                // at once.
-                Thread.Sleep(250);
-                // Note-off with velocity zero ends the note; without it the tone keeps sounding.
-                outDevice.Send(new ChannelMessage(ChannelCommand.NoteOff, midiChannel, midinote.Note, 0));
+                try {
+                    outDevice.Send(new ChannelMessage(ChannelCommand.NoteOn, channel, midinote.Note, midinote.Velocity));
+                    // Blocks a pool thread for the quarter second the note sounds; the caller returns
+                    // at once.
+                    Thread.Sleep(250);
+                    // Note-off with velocity zero ends the note; without it the tone keeps sounding.
+                    outDevice.Send(new ChannelMessage(ChannelCommand.NoteOff, channel, midinote.Note, 0));
+                } catch (ObjectDisposedException) {
+                    // Dispose or a device change closed the device.
+                }
             }
         }
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MidiSynthLib.Tests {
     /// <summary>
-    /// One test a job of Synth, read through the lines that the stand-in devices write to the console.
+    /// One test a job of Synth, read from what the stand-in devices write.
     /// </summary>
     public class SynthTests {
 
@@ -69,16 +69,20 @@ namespace MidiSynthLib.Tests {
                 synth.PlayNote(60, 100);
                 Assert.True(SpinWait.SpinUntil(() => Lines().Length > 0, 5000));
                 Stopwatch watch = Stopwatch.StartNew();
-                Assert.True(SpinWait.SpinUntil(() => Lines().Length == 2, 5000));
+                synth.MidiChannel = 3;
+                Assert.True(SpinWait.SpinUntil(() => Lines().Length == 3, 5000));
                 Assert.InRange(watch.ElapsedMilliseconds, 200, 5000);
-                Assert.Equal(new[] { "device 0: NoteOn channel 2 60 100", "device 0: NoteOff channel 2 60 0" }, Lines());
+                Assert.Equal(new[] { "device 0: NoteOn channel 2 60 100", "device 0: ProgramChange channel 3 0",
+                    "device 0: NoteOff channel 2 60 0" }, Lines());
             }
         }
 
         [Fact]
         public void DisposeClosesDeviceAndProgramIsNotStoredUnsent() {
             Synth synth = new Synth(0, 3);
+            synth.PlayNote(60, 100);
             synth.Dispose();
+            Thread.Sleep(500);
             Assert.Throws<ObjectDisposedException>(() => synth.MidiProgram = 8);
             Assert.Equal(3, synth.MidiProgram);
         }
