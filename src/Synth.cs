@@ -59,17 +59,17 @@ namespace MidiSynthLib {
             ThreadPool.QueueUserWorkItem(new WaitCallback(InternalPlayNote), midiNote);
         }
 
-        void InternalPlayNote(object midiNote) {            
-            MidiNote midinote = (MidiNote)midiNote;
+        void InternalPlayNote(object state) {
+            MidiNote midiNote = (MidiNote)state;
             int channel = midiChannel;
             if (outDevice != null) {
                 try {
-                    outDevice.Send(new ChannelMessage(ChannelCommand.NoteOn, channel, midinote.Note, midinote.Velocity));
+                    outDevice.Send(new ChannelMessage(ChannelCommand.NoteOn, channel, midiNote.Note, midiNote.Velocity));
                     // Blocks a pool thread for the quarter second the note sounds; the caller returns
                     // at once.
                     Thread.Sleep(250);
                     // Note-off with velocity zero ends the note; without it the tone keeps sounding.
-                    outDevice.Send(new ChannelMessage(ChannelCommand.NoteOff, channel, midinote.Note, 0));
+                    outDevice.Send(new ChannelMessage(ChannelCommand.NoteOff, channel, midiNote.Note, 0));
                 } catch (ObjectDisposedException) {
                     // Dispose or a device change closed the device.
                 }
