@@ -36,7 +36,7 @@ namespace MidiSynthLib {
 
         public GeneralMidiInstrument MidiInstrument {
             get { return (GeneralMidiInstrument) midiProgram; }
-            set { if (SetProgram((int) value)) { midiProgram = ((int) value); } }
+            set { if (SetProgram((int) value)) { midiProgram = (int) value; } }
         }
 
         bool SetProgram(int program) {
