@@ -4,7 +4,7 @@ namespace MidiSynthLib {
     /// <summary>
     /// Message is overridden because the base constructor is never given the text.
     /// </summary>
-    public class MidiSynthException : System.Exception {
+    public class MidiSynthException : Exception {
 
         string message;
 
