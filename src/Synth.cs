@@ -55,8 +55,7 @@ namespace MidiSynthLib {
         }
 
         public void PlayNote(int note, int velocity) {
-            MidiNote midiNote = new MidiNote(note, velocity);
-            ThreadPool.QueueUserWorkItem(new WaitCallback(InternalPlayNote), midiNote);
+            ThreadPool.QueueUserWorkItem(new WaitCallback(InternalPlayNote), new MidiNote(note, velocity));
         }
 
         void InternalPlayNote(object state) {
