@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MidiSynthLib.Tests {
     /// <summary>
-    /// One test a job of Synth, read from what the stand-in devices write.
+    /// Tests of Synth, read from what the stand-in devices write.
     /// </summary>
     public class SynthTests {
 
